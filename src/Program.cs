@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading.Tasks;
 
 namespace 百度提交
 {
@@ -29,8 +30,7 @@ namespace 百度提交
             {
                 txt();
             }
-            // Waiting for a key keeps the process alive while the posts started above are still
-            // running and printing.
+            // Waiting for a key keeps the window open once every post has printed its line.
             Console.ReadKey();
         }
 
@@ -48,7 +48,7 @@ namespace 百度提交
             for (int i = 0 + 1; i < nums+1; i++)
             {
                 var url = string.Format("http://{0}/?{1}{2}.html", http,id,i);
-                baidu(api,url);
+                baidu(api,url).Wait();
             }
         }
         static void txt()
@@ -60,14 +60,14 @@ namespace 百度提交
             var api = File.ReadAllText("api.txt");
             foreach (var item in url)
             {
-                baidu(api,item);
+                baidu(api,item).Wait();
             }
         }
         /// <summary>
-        /// Callers do not wait for this method, so the posts overlap and the output lines can come
-        /// in any order. Any failure, including a reply without "remain", prints nothing.
+        /// Callers wait for each post in turn, so the output lines come in order. Any failure,
+        /// including a reply without "remain", prints nothing.
         /// </summary>
-        static async void baidu(string api, string urls)
+        static async Task baidu(string api, string urls)
         {
             using(HttpClient http = new HttpClient())
             {
