@@ -65,7 +65,7 @@ namespace 百度提交
         }
         /// <summary>
         /// Callers wait for each post in turn, so the output lines come in order. Any failure,
-        /// including a reply without "remain", prints nothing.
+        /// including a reply without "remain", prints 失败 with the address.
         /// </summary>
         static async Task baidu(string api, string urls)
         {
@@ -84,7 +84,7 @@ namespace 百度提交
                 }
                 catch (Exception)
                 {
-                    
+                    Console.WriteLine(string.Format("失败：{0}",urls));
                 }
             }
         }
