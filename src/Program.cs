@@ -45,7 +45,7 @@ namespace 百度提交
             string id = Console.ReadLine();
             Console.WriteLine();
 
-            for (int i = 0 + 1; i < nums+1; i++)
+            for (int i = 1; i < nums+1; i++)
             {
                 var url = string.Format("http://{0}/?{1}{2}.html", http,id,i);
                 baidu(api,url).Wait();
