@@ -12,8 +12,8 @@ namespace 百度提交.Tests
     // One class, so the tests never share Console or the working folder at the same time.
     public class ProgramTests
     {
-        // Runs a job against a new stand-in with quota 10 and returns its 成功 lines, waiting up to 10 s for count.
-        static string[] Run(string job, int port, string input, int count, params string[] urlTxt)
+        // Runs a job against a new stand-in with quota 10 and returns its 成功 lines.
+        static string[] Run(string job, int port, string input, params string[] urlTxt)
         {
             Task.Run(() => BaiduPush.Program.Main(new[] { port.ToString(), "10" }));
             for (int i = 0; ; i++)
@@ -28,15 +28,7 @@ namespace 百度提交.Tests
             Console.SetIn(new StringReader(input));
             Console.SetOut(output);
             Type.GetType("百度提交.Program, 百度提交").GetMethod(job, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            string[] lines = { };
-            for (var end = DateTime.Now.AddSeconds(10); lines.Length < count && DateTime.Now < end; Thread.Sleep(100))
-            {
-                lock (Console.Out) // it locks itself while it writes to output
-                {
-                    lines = output.ToString().Split('\n').Where(l => l.StartsWith("成功")).ToArray();
-                }
-            }
-            return lines;
+            return output.ToString().Split('\n').Where(l => l.StartsWith("成功")).ToArray();
         }
 
         static string[] Field(string[] lines, int index)
@@ -47,7 +39,7 @@ namespace 百度提交.Tests
         [Fact]
         public void DynamicUrlsArePostedWithTheirRemain()
         {
-            var lines = Run("urls", 18301, "example.com\n3\nid\n", 3);
+            var lines = Run("urls", 18301, "example.com\n3\nid\n");
             Assert.Equal(new[] { "http://example.com/?id1.html", "http://example.com/?id2.html", "http://example.com/?id3.html" }, Field(lines, 1));
             Assert.Equal(new[] { "7", "8", "9" }, Field(lines, 4));
         }
@@ -55,7 +47,7 @@ namespace 百度提交.Tests
         [Fact]
         public void EachUrlTxtLineIsPostedAndTheBlankOneCostsNothing()
         {
-            var lines = Run("txt", 18302, "", 2, "http://example.com/a.html", "", "http://example.com/b.html");
+            var lines = Run("txt", 18302, "", "http://example.com/a.html", "", "http://example.com/b.html");
             Assert.Equal(new[] { "http://example.com/a.html", "http://example.com/b.html" }, Field(lines, 1));
             Assert.Equal(new[] { "8", "9" }, Field(lines, 4));
         }
